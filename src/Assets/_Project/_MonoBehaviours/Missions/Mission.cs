@@ -85,7 +85,7 @@ public static class Mission
 		return missions;
 	}
 
-    public static Mission.MissionData Generate(Mission.Worlds aWorld, int aNumber)
+    public static MissionData Generate(Mission.Worlds aWorld, int aNumber)
     {
 		MissionData newMissionData = new MissionData();
 		 

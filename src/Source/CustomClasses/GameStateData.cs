@@ -1,0 +1,4 @@
+public class GameStateData
+{
+	public bool paused;
+}
