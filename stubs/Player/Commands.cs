@@ -75,7 +75,10 @@ public static class Commands
 			text.Append("panel " + panel.name + ":");
 			foreach (Text label in panel.GetComponentsInChildren<Text>()) if (label.enabled && label.text != "") text.Append(" " + label.name + "=\"" + label.text.Replace("\n", " ") + "\"");
 			text.AppendLine();
-			text.AppendLine("  buttons: " + string.Join(" ", panel.GetComponentsInChildren<Button>().Where(b => b.interactable).Select(b => b.name)));
+			string images = string.Join(" ", panel.GetComponentsInChildren<Image>().Where(i => i.enabled).Select(i => i.name + (i.sprite != null ? "(" + i.sprite.name + ")" : "")));
+			string buttons = string.Join(" ", panel.GetComponentsInChildren<Button>().Where(b => b.interactable).Select(b => b.name));
+			if (images != "") text.AppendLine("  images: " + images);
+			if (buttons != "") text.AppendLine("  buttons: " + buttons);
 		}
 		PlayerScript player = Players.currentPlayer;
 		if (player != null)

@@ -22,7 +22,7 @@ public static class Scene
 		+ " OptionsButtons(OptionsButtons){AudioToggleOffButton! AudioToggleOnButton! LeaderboardsButton! HelpButton!} MenuQuitButton! Version$ BrandingButton! BrandingBadge%}"
 		+ " SettingsPanel{SettingsButtons(OptionsButtons){AudioToggleOffButton! AudioToggleOnButton! QualityToggleOffButton! QualityToggleOnButton! FullscreenToggleOffButton! FullscreenToggleOnButton! HelpButton!} SettingsBackButton!}"
 		+ " AboutPanel{AboutBackButton! BrandingButton!} AchievementsPanel{AchievementsBackButton!} HelpPanel{HelpBackButton!}"
-		+ " GamePanel(GamePanel){BrandingButton! GamePauseButton! Tutorial{Header Movement MovementDone Fire FireDone} Status Hearts{" + string.Concat(Enumerable.Range(1, 5).Select(i => "Heart" + i + "% Empty" + i + "% ")) + "}"
+		+ " GamePanel(GamePanel){BrandingButton! GamePauseButton! Tutorial{Header% Movement% MovementDone% Fire% FireDone%} Status Hearts{" + string.Concat(Enumerable.Range(1, 5).Select(i => "Heart" + i + "% Empty" + i + "% ")) + "}"
 		+ " Credits(XTweenScale)$ Score(XTweenScale)$ PickUp(XTweenScale){HeaderText$ DescriptionText$} Information{HeaderText$ DescriptionText$} SpecialAttack!{SpecialAttackIcon% SpecialAttackActivateText$ SpecialAttackActiveText$}}"
 		+ " PausePanel{PauseResumeButton! PauseQuitButton!} ResultsPanel{ResultsContinueButton!}"
 		+ " GameOverPanel(GameOverPanel){Score(XTweenScale)$ GameOverRetryButton! GameOverQuitButton! GameOverMissionSelectButton! GetPlayerButton! WatchVideoButton! SubmitScoreButton! FreeGiftButton!}"
@@ -61,6 +61,11 @@ public static class Scene
 		Build(ui, interfaceLayout);
 		foreach (Transform missions in ui.transform.Find("MissionSelectPanel/Missions"))
 			for (int i = 0; i < missions.childCount; i++) missions.GetChild(i).Find("Text").GetComponent<Text>().text = (i + 1).ToString();
+		// Sequences that play each time their panel opens: menu music, Get Ready before each mission, loading, the crate drop.
+		ui.transform.Find("MenuPanel").GetComponent<MenuPanel>().sequenceRunOnce = false;
+		ui.transform.Find("GamePanel").GetComponent<GamePanel>().sequenceRunOnce = false;
+		ui.transform.Find("LoadingPanel").GetComponent<LoadingPanel>().sequenceRunOnce = false;
+		ui.transform.Find("NewPlayerPanel").GetComponent<NewPlayerPanel>().sequenceRunOnce = false;
 		foreach (Transform panel in ui.transform) panel.gameObject.SetActive(false);
 		EngineLoop.EndLoad();
 	}

@@ -35,12 +35,12 @@ namespace UnityEngine
 			MonoBehaviour.RunInvokes();
 			Coroutine.RunAll();
 			Send(objects, "LateUpdate");
-			Physics.Simulate(Time.deltaTime);
 			for (List<(Object target, double time)> due; (due = pendingDestroys.FindAll(p => p.time <= Time.timeD + 1e-5)).Count > 0;)
 			{
 				pendingDestroys.RemoveAll(p => p.time <= Time.timeD + 1e-5);
 				foreach ((Object target, double time) in due) target.DestroyNow();
 			}
+			Physics.Simulate(Time.deltaTime); // after the frame's destroys, as Unity's next physics step sees them
 			Time.timeD += delta;
 			Time.unscaledTimeD += Time.frameLength;
 			Time.frameCount++;

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Boots the same scene as stubs/Player, in a save folder of its own, and drives it with the player's typed commands.
+public abstract class PlayTest : IDisposable
+{
+	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "OperationDesertRoadTests", Guid.NewGuid().ToString("N"));
+
+	protected PlayTest()
+	{
+		Directory.CreateDirectory(dataPath);
+		Boot();
+	}
+
+	// A fresh start of the game on this test's save folder: engine cleared, scene loaded, first frame run.
+	protected void Boot(bool aMobile = false)
+	{
+		EngineLoop.Reset();
+		Time.timeScale = 1f;
+		EngineLoop.persistentDataPath = dataPath;
+		EngineLoop.platform = aMobile ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
+		UnityEngine.Random.InitState(1);
+		Scene.Load();
+		EngineLoop.Step();
+	}
+
+	// Runs typed commands as stubs/Player does and returns what they print.
+	protected static string Do(params string[] someLines) => string.Join("\n", someLines.Select(Commands.Execute));
+
+	// Boots to the menu and presses Play, then waits out the Get-Ready sequence.
+	protected void Play() => Do("wait 7", "click MenuPlayButton", "wait 6");
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		Directory.Delete(dataPath, true);
+	}
+}
