@@ -11,7 +11,6 @@ public class GameOverPanel : MonoBehaviour
 	public int freeGiftCredits = 50;
 
 	private GameObject score;
-	private GameObject getPlayerButton;
 	private GameObject freeGiftButton;
 	private int playerScore;
 
@@ -21,8 +20,6 @@ public class GameOverPanel : MonoBehaviour
 	{
 		Debug.Log("[GameOverPanel] OnEnable called.");
 		Init();
-		// Only offer a new player when it can be paid for
-		getPlayerButton.SetActive(User.details.credits >= InterfaceScript.instance.Get("NewPlayerPanel").GetComponent<NewPlayerPanel>().getPlayerCost);
 		score.GetComponent<Text>().text = playerScore.ToString();
 		InterfaceScript.instance.PlayXTweens(score);
 	}
@@ -30,7 +27,6 @@ public class GameOverPanel : MonoBehaviour
 	private void Init()
 	{
 		score = transform.Find("Score").gameObject;
-		getPlayerButton = transform.Find("GetPlayerButton").gameObject;
 		freeGiftButton = transform.Find("FreeGiftButton").gameObject;
 		playerScore = Players.currentPlayer.score;
 
