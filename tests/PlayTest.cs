@@ -17,11 +17,13 @@ public abstract class PlayTest : IDisposable
 		Boot();
 	}
 
-	// A fresh start of the game on this test's save folder: engine cleared, scene loaded, first frame run.
+	// A fresh start of the game on this test's save folder: engine and the game's run state cleared (as a new process has them), scene loaded, first frame run.
 	protected void Boot(bool aMobile = false)
 	{
 		EngineLoop.Reset();
-		Time.timeScale = 1f;
+		Game.UnPause();
+		Mission.active = false;
+		Ambient.initialized = false;
 		EngineLoop.persistentDataPath = dataPath;
 		EngineLoop.platform = aMobile ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
 		UnityEngine.Random.InitState(1);
@@ -33,7 +35,7 @@ public abstract class PlayTest : IDisposable
 	protected static string Do(params string[] someLines) => string.Join("\n", someLines.Select(Commands.Execute));
 
 	// Boots to the menu and presses Play, then waits out the Get-Ready sequence.
-	protected void Play() => Do("wait 7", "click MenuPlayButton", "wait 6");
+	protected void Play() => Do("wait 8", "click MenuPlayButton", "wait 6");
 
 	public void Dispose()
 	{

@@ -84,7 +84,7 @@ public static class Commands
 		if (player != null)
 			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "player {0} at ({1:0.0}, {2:0.0}, {3:0.0}) lives {4}/{5} score {6} special {7}{8}", player.name, player.transform.position.x, player.transform.position.y, player.transform.position.z,
 				player.lives, player.maxLives, player.score, player.specialAttack, player.specialActive ? " (" + player.activeSpecialAttack + " active, " + player.specialAttackAmount + " left)" : ""));
-		text.AppendLine("credits " + User.details.credits + ", level " + Level.currentLevel.number + " \"" + Level.currentLevel.name + "\" mission " + Mission.currentMissionData.number + " " + Mission.currentMissionData.state
+		text.AppendLine("credits " + User.details.credits + ", level " + Level.currentLevel.number + " \"" + Level.currentLevel.name + "\" mission " + Mission.currentMissionData.number + " \"" + Mission.currentMissionData.name + "\" " + Mission.currentMissionData.type + " " + Mission.currentMissionData.state
 			+ (Mission.active ? ", mission active" : "") + (Game.state.paused ? ", paused" : ""));
 		text.Append("enemies " + Enemies.allEnemies.Count + ", soldiers " + Soldiers.allSoldiers.Count + ", civilians " + Civilians.allCivilians.Count + ", pickups " + PickUps.allPickUps.Count
 			+ ", destructibles " + Destructibles.allDestructibles.Count + ", projectiles " + Projectiles.allProjectiles.Count);

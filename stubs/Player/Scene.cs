@@ -1,4 +1,4 @@
-// Stand-in for the Unity player: the scene and the Resources prefabs Unity would load (neither is shipped), with only the objects, names, components and values the scripts look up or need. Meshes are the engine's unit cubes.
+// Stand-in for the Unity player: the scene and the Resources prefabs Unity would load (neither is shipped), with only the objects, names, components and values the scripts look up or need. Models are scaled unit cubes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +43,7 @@ public static class Scene
 		("PickUps/PickUpT_Prefab", -2, 0, 50, 0), ("PickUps/PickUpX_Prefab", -2, 0, 55, 0),
 		("Soldiers/Bomber_Prefab", 6, 0, 35, 180), ("Destructibles/Crate_Prefab", 2, 0.6f, 40, 0), ("Civilians/Civilian1_Prefab", -2, 0, 70, 0),
 		("Destructibles/Camel_Prefab", -2, 0.8f, 80, 90), ("Soldiers/Psychic_Prefab", -2, 0, 90, 0), ("Soldiers/Fighter_Prefab", -2, 0, 100, 180),
-		("Enemies/EnemyTurret_Prefab", 2, 0, 110, 180), ("Buildings/Building_Prefab", -14, 4, 120, 0), ("Enemies/EnemyTank_Prefab", 6, 0, 140, 180),
+		("Enemies/EnemyTurret_Prefab", 2, 0, 110, 180), ("Buildings/Building_Prefab", -12, 4, 120, 0), ("Enemies/EnemyTank_Prefab", 6, 0, 140, 180),
 		("Enemies/EnemyHelicopter_Prefab", 6, 0, 150, 180), ("Helpers/Finish_Prefab", 0, 0, 200, 0) };
 
 	public static void Load()

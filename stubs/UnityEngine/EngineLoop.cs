@@ -21,7 +21,7 @@ namespace UnityEngine
 			foreach (GameObject go in GameObject.sceneObjects.ToArray()) go.Sync();
 		}
 
-		// One frame: input edges, Start, Update, Invoke, coroutines, LateUpdate, physics, end-of-frame Destroy, time advance.
+		// One frame: input edges, Start, Update, Invoke, coroutines, LateUpdate, end-of-frame Destroy, physics, time advance.
 		public static void Step()
 		{
 			inStep = true;
