@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,8 +23,9 @@ public abstract class PlayTest : IDisposable
 	{
 		EngineLoop.Reset();
 		Game.UnPause();
-		Mission.active = false;
-		Ambient.initialized = false;
+		Mission.active = Mission.forceBonus = Mission.forceCustom = false;
+		typeof(Mission).GetField("gameOver", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Ambient.initialized = VertexBake.initialized = Audio.musicMuted = false;
 		EngineLoop.persistentDataPath = dataPath;
 		EngineLoop.platform = aMobile ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
 		UnityEngine.Random.InitState(1);

@@ -8,7 +8,6 @@ using Xunit;
 // Jobs 13-24: levels, player select, new player, settings, about/achievements, links/ads/analytics, tutorial, save, cheats, ambient, camera, texts.
 public class ProgressTests : PlayTest
 {
-	new void Play() => Do("wait 9", "click MenuPlayButton", "wait 6"); // TEMP
 	// What the game logs (Debug.Log writes to stdout) while anAction runs.
 	public static string Log(Action anAction)
 	{
@@ -75,10 +74,11 @@ public class ProgressTests : PlayTest
 		Assert.DoesNotContain("NewPlayerGetButton", Do("show"));
 		Do("wait 6");
 		Assert.Contains("Text=\"" + XLocalization.Get("GetButtonText") + " 100\"", Do("show"));
+		int credits = User.details.credits;
 		Do("click NewPlayerGetButton", "wait 1");
 		string vehicle = User.progress.playersOwned.Last();
 		Assert.NotEqual("Jeep", vehicle);
-		Assert.Equal(50, User.details.credits);
+		Assert.Equal(credits - 100, User.details.credits);
 		Assert.Contains("HeaderText=\"" + XLocalization.Get(vehicle + "HeaderText") + "\"", Do("show"));
 		Do("click NewPlayerPlayButton", "wait 5");
 		Assert.Equal(vehicle + "_Prefab", User.details.player);
@@ -102,25 +102,24 @@ public class ProgressTests : PlayTest
 		object[] saved = Utils.Load<object[]>(Path.Combine(dataPath, "Settings.dat"));
 		Assert.True(((AudioData)saved[1]).mute);
 		Assert.Equal(GraphicsData.Qualities.Low, ((GraphicsData)saved[2]).quality);
-		Do("click HelpButton");
+		Do("click SettingsBackButton");
+		Assert.Equal("MenuPanel", InterfaceScript.instance.currentPanel);
+		Do("wait 2.5", "click HelpButton");
 		Assert.Equal("HelpPanel", InterfaceScript.instance.currentPanel);
 		Do("click HelpBackButton");
-		Assert.Equal("SettingsPanel", InterfaceScript.instance.currentPanel);
-		Do("click SettingsBackButton");
 		Assert.Equal("MenuPanel", InterfaceScript.instance.currentPanel);
 	}
 
 	[Fact]
 	public void Job17_AboutAndAchievementsOpenAndCloseAndAnUnlockNotifies()
 	{
-		File.AppendAllText("/tmp/t2order.txt", "Job17 " + User.details.credits + " " + Time.time + " " + Level.currentLevel.missionsData[0].state + "\n");
 		Do("wait 9", "click MenuAboutButton");
 		Assert.StartsWith("panel AboutPanel:", Do("show"));
 		Do("click AboutBackButton", "wait 2.5", "click MenuAchievementsButton");
 		Assert.StartsWith("panel AchievementsPanel:", Do("show"));
 		Do("key Escape", "wait 2.5");
 		Assert.StartsWith("panel MenuPanel:", Do("show"));
-		File.WriteAllText("/tmp/t2job17.txt", Do("click MenuPlayButton", "wait 6", "show", "key K", "wait 0.5", "show"));
+		Do("click MenuPlayButton", "wait 6", "key K", "wait 0.5");
 		string header = (XLocalization.Get("AchievementUnlockedText") + ": " + XLocalization.Get("AchievementFirstBloodHeaderText")).ToUpper();
 		Assert.Contains("panel NotificationPanel: Header=\"" + header + "\" Description=\"" + XLocalization.Get("AchievementFirstBloodDescriptionText") + "\"", Do("show"));
 		Do("wait 4");
@@ -135,12 +134,13 @@ public class ProgressTests : PlayTest
 		Assert.Contains("OpenURL: " + Branding.defaultURL, log);
 		Assert.Contains("OpenURL: " + Branding.moreGamesURL, log);
 		Assert.Contains("[BELBERIAAds]", log);
-		User.details.credits = 70;
-		log = Log(() => Do("click MenuPlayButton", "wait 6", "key L", "wait 2", "click WatchVideoButton", "click SubmitScoreButton"));
+		log = Log(() => Do("click MenuPlayButton", "wait 6", "key L", "wait 2"));
+		int credits = User.details.credits;
+		log += Log(() => Do("click WatchVideoButton", "click SubmitScoreButton", "wait 1"));
 		Assert.Contains("[BELBERIAAnalytics] AchievementGained(). Achievement was ManDown", log);
 		Assert.Contains("[BELBERIAAds] Please check", log);
 		Assert.Contains("[ThirdPartyApi] ShowLeaderboards: level=0 levelName=Best Score score=", log);
-		Assert.Equal(70, User.details.credits);
+		Assert.Equal(credits, User.details.credits);
 	}
 
 	[Fact]
@@ -214,6 +214,7 @@ public class ProgressTests : PlayTest
 	{
 		VertexColorDataScript[] meshes = UnityEngine.Object.FindObjectsOfType<VertexColorDataScript>();
 		Assert.NotEmpty(meshes);
+		Ambient.Set(Mission.currentMissionData.ambient);
 		Assert.All(meshes, m => Assert.Equal(m.mesh.vertexCount, m.mesh.colors.Length));
 		try
 		{
@@ -228,7 +229,9 @@ public class ProgressTests : PlayTest
 		Color[] rock = meshes.First(m => m.name == "Rock1").mesh.colors;
 		Assert.Contains(rock, c => c.r > 0.9f);
 		Assert.Contains(rock, c => c.r < 0.1f);
-		Assert.Contains(meshes.First(m => m.name == "Ground").mesh.colors, c => c.r < 0.5f);
+		Color[] ground = meshes.First(m => m.name == "Ground").mesh.colors;
+		Assert.Contains(ground, c => c.r < 0.5f);
+		Assert.Contains(ground, c => c.r > 0.5f && c.r < 0.99f);
 		string file = Path.Combine(dataPath, "VertexColors.dat");
 		VertexBake.SaveVertexColors(file);
 		Color[][] baked = meshes.Select(m => m.mesh.colors).ToArray();
@@ -261,7 +264,6 @@ public class ProgressTests : PlayTest
 	{
 		string shown = Do("wait 9", "show", "click MenuPlayerSelectButton", "wait 1", "show", "click PlayerNextButton", "wait 1", "show", "click PlayerPreviousButton", "wait 1", "click PlayerSelectPlayButton",
 			"wait 2", "show", "wait 3.5", "show", "wait 2", "show", "wait 0.5", "show", "key K", "wait 1", "show", "click ResultsContinueButton", "wait 1", "show", "click MissionSelectContinueButton", "wait 1.5", "show");
-		File.WriteAllText("/tmp/t2job24.txt", shown);
 		Assert.Contains("Version=\"" + XLocalization.Get("VersionText") + ": " + Game.details.version + "\"", shown);
 		Assert.Contains("PlayerHeaderText=\"" + XLocalization.Get("JeepHeaderText") + "\"", shown);
 		Assert.Contains("Text=\"" + XLocalization.Get("LevelText") + " 1: " + Level.currentLevel.name + "\"", shown);
@@ -269,6 +271,6 @@ public class ProgressTests : PlayTest
 		Assert.Contains("SpecialAttackActivateText=\"" + XLocalization.Get("SpecialAttackActivateText") + "\"", shown);
 		Assert.Contains("DescriptionText=\"" + XLocalization.Get("PickUpShieldDescriptionText") + "\"", shown);
 		foreach (Match label in Regex.Matches(shown, "\\w+=\"([^\"]*)\""))
-			Assert.DoesNotMatch(@"[a-z][A-Z]\w*Text\b|Text[A-Z]", label.Groups[1].Value);
+			Assert.DoesNotMatch(@"\b[A-Z][a-z]+\w*Text\b", label.Groups[1].Value);
 	}
 }

@@ -20,7 +20,7 @@ public static class Scene
 		+ " PreloaderPanel{PreloaderButton!} SplashPanel{SplashButton!}"
 		+ " MenuPanel(MenuPanel){Background Logo(XTweenScale) LogoBackground MenuButtons{MenuPlayButton! MenuMissionSelectButton! MenuPlayerSelectButton! MenuSettingsButton! MenuAboutButton! MenuAchievementsButton! MenuMoreGamesButton!}"
 		+ " OptionsButtons(OptionsButtons){AudioToggleOffButton! AudioToggleOnButton! LeaderboardsButton! HelpButton!} MenuQuitButton! Version$ BrandingButton! BrandingBadge%}"
-		+ " SettingsPanel{SettingsButtons(OptionsButtons){AudioToggleOffButton! AudioToggleOnButton! QualityToggleOffButton! QualityToggleOnButton! FullscreenToggleOffButton! FullscreenToggleOnButton! HelpButton!} SettingsBackButton!}"
+		+ " SettingsPanel{SettingsButtons(OptionsButtons){AudioToggleOffButton! AudioToggleOnButton! QualityToggleOffButton! QualityToggleOnButton! FullscreenToggleOffButton! FullscreenToggleOnButton!} SettingsBackButton!}"
 		+ " AboutPanel{AboutBackButton! BrandingButton!} AchievementsPanel{AchievementsBackButton!} HelpPanel{HelpBackButton!}"
 		+ " GamePanel(GamePanel){BrandingButton! GamePauseButton! Tutorial{Header% Movement% MovementDone% Fire% FireDone%} Status Hearts{" + string.Concat(Enumerable.Range(1, 5).Select(i => "Heart" + i + "% Empty" + i + "% ")) + "}"
 		+ " Credits(XTweenScale)$ Score(XTweenScale)$ PickUp(XTweenScale){HeaderText$ DescriptionText$} Information{HeaderText$ DescriptionText$} SpecialAttack!{SpecialAttackIcon% SpecialAttackActivateText$ SpecialAttackActiveText$}}"
