@@ -5,8 +5,6 @@ using Xunit;
 // The rules the combat jobs rest on: damage by layer, pickup rewards, special attack states.
 public class CombatRulesTests : PlayTest
 {
-	static PlayerScript Player => Players.currentPlayer;
-
 	[Fact]
 	public void DamageGoesToTheScriptOfTheHitLayer()
 	{

@@ -36,6 +36,19 @@ public abstract class PlayTest : IDisposable
 	// Runs typed commands as stubs/Player does and returns what they print.
 	protected static string Do(params string[] someLines) => string.Join("\n", someLines.Select(Commands.Execute));
 
+	protected static PlayerScript Player => Players.currentPlayer;
+
+	// What the game logs (Debug.Log writes to stdout) while anAction runs.
+	protected static string Log(Action anAction)
+	{
+		TextWriter original = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { anAction(); }
+		finally { Console.SetOut(original); }
+		return log.ToString();
+	}
+
 	// Boots to the menu and presses Play, then waits out the Get-Ready sequence.
 	protected void Play() => Do("wait 8", "click MenuPlayButton", "wait 6");
 

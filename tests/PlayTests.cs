@@ -9,7 +9,6 @@ using Xunit;
 // One test per job 1-12 of JOBS.md, played through the scene with the player's commands.
 public class PlayTests : PlayTest
 {
-	static PlayerScript Player => Players.currentPlayer;
 	static int Shots => Projectiles.allProjectiles.Count(p => p.owner == Player);
 
 	// The mouse command that points at aPoint through the game camera (field of view 60 over 1280x720).
@@ -249,14 +248,10 @@ public class PlayTests : PlayTest
 		Assert.Contains("buttons: GameOverRetryButton GameOverQuitButton GameOverMissionSelectButton GetPlayerButton WatchVideoButton SubmitScoreButton FreeGiftButton\n", gameOver);
 		Assert.Equal(Mission.States.Failed, Mission.currentMissionData.state);
 		int credits = User.details.credits;
-		TextWriter stdout = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		Do("click FreeGiftButton", "click SubmitScoreButton", "click WatchVideoButton");
-		Console.SetOut(stdout);
+		string output = Log(() => Do("click FreeGiftButton", "click SubmitScoreButton", "click WatchVideoButton"));
 		Assert.Equal(credits + 50, User.details.credits);
-		Assert.Contains("[ThirdPartyApi] ShowLeaderboards: level=0 levelName=Best Score score=" + gameOver.Split("Score=\"")[1].Split('"')[0], output.ToString());
-		Assert.Contains("[BELBERIAAds]", output.ToString());
+		Assert.Contains("[ThirdPartyApi] ShowLeaderboards: level=0 levelName=Best Score score=" + gameOver.Split("Score=\"")[1].Split('"')[0], output);
+		Assert.Contains("[BELBERIAAds]", output);
 		Assert.DoesNotContain("FreeGiftButton", Do("show"));
 
 		Do("click GameOverRetryButton", "wait 4");

@@ -102,7 +102,7 @@ public class ProgressRulesTests : PlayTest
 	{
 		Do("wait 8");
 		GameObject notification = InterfaceScript.instance.Get("NotificationPanel");
-		string log = ProgressTests.Log(() =>
+		string log = Log(() =>
 		{
 			Achievements.SetAchievement("MoneyMan", 999);
 			Assert.False(notification.activeSelf);
@@ -187,13 +187,13 @@ public class ProgressRulesTests : PlayTest
 	[Fact]
 	public void OpenUrlSkipsEmptyAndUnclickableLinksAndLooksUpKeys()
 	{
-		string log = ProgressTests.Log(() => { InterfaceScript.instance.OpenURL(""); InterfaceScript.instance.OpenURL("VersionText"); });
+		string log = Log(() => { InterfaceScript.instance.OpenURL(""); InterfaceScript.instance.OpenURL("VersionText"); });
 		Assert.Single(Regex.Matches(log, @"\[Application\] OpenURL"));
 		Assert.Contains("[Application] OpenURL: " + XLocalization.Get("VersionText") + Environment.NewLine, log);
 		try
 		{
 			Branding.clickableLinks = false;
-			log = ProgressTests.Log(() => InterfaceScript.instance.OpenURL(Branding.defaultURL));
+			log = Log(() => InterfaceScript.instance.OpenURL(Branding.defaultURL));
 		}
 		finally { Branding.clickableLinks = true; }
 		Assert.DoesNotContain("[Application] OpenURL", log);

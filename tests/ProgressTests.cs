@@ -8,17 +8,6 @@ using Xunit;
 // Jobs 13-24: levels, player select, new player, settings, about/achievements, links/ads/analytics, tutorial, save, cheats, ambient, camera, texts.
 public class ProgressTests : PlayTest
 {
-	// What the game logs (Debug.Log writes to stdout) while anAction runs.
-	public static string Log(Action anAction)
-	{
-		TextWriter original = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { anAction(); }
-		finally { Console.SetOut(original); }
-		return log.ToString();
-	}
-
 	static int MaxLives(string aVehicle) => Resources.Load<GameObject>("Prefabs/Players/" + aVehicle + "_Prefab").GetComponent<PlayerScript>().maxLives;
 
 	[Fact]
