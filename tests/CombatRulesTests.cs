@@ -114,6 +114,26 @@ public class CombatRulesTests : PlayTest
 	}
 
 	[Fact]
+	public void AirStrikeEndsWhenItsTimeRunsOutBeforeAllPathsAreDrawn()
+	{
+		Do("mouse 600 380");
+		for (int drawn = 0; drawn < 2; drawn++)
+		{
+			Player.AddSpecialAttack(SpecialAttacks.Types.AirStrike);
+			Player.ActivateSpecialAttack();
+			AirStrike airStrike = Player.GetComponent<AirStrike>();
+			Do("wait 0.6");
+			if (drawn == 1) Do("mousedown", "mouse 700 440", "mouseup");
+			GameObject[] markers = airStrike.airStrikes.SelectMany(a => a.markers).ToArray();
+			Assert.Equal(5 * drawn, markers.Length);
+			Do("wait 8");
+			Assert.False(Player.specialActive);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.All(markers, m => Assert.True(m == null));
+		}
+	}
+
+	[Fact]
 	public void ShieldKeepsThePlayerUnhurtForItsDurationAndBlocksOtherAttacks()
 	{
 		Play();

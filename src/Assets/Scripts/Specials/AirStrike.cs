@@ -104,7 +104,7 @@ public class AirStrike : SpecialAttack
         if (timer <= 0 || paths == 0)
         {
             forcedAction = true;
-            UpdateDraw(rayCastHit);
+            if (subState == SubStates.Draw) UpdateDraw(rayCastHit);
             InitializeOutro();
             state = States.Outro;
         }
@@ -282,12 +282,12 @@ public class AirStrike : SpecialAttack
                     }
                 }
             }
+        }
 
-            // Destroy
-            if (airStrikes.Count == 0)
-            {
-                DestroySpecialAttack();
-            }
+        // Destroy
+        if (airStrikes.Count == 0)
+        {
+            DestroySpecialAttack();
         }
     }
 }
