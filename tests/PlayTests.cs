@@ -34,6 +34,12 @@ public class PlayTests : PlayTest
 		Assert.Contains("\npanel MenuPanel: Version=\"Version: 1.0\"", menu);
 		Assert.Contains("buttons: MenuPlayButton MenuMissionSelectButton", menu);
 		Assert.True(Audio.music["Menu"].isPlaying);
+		// Return skips the menu's opening sequence: the rest of it (flash, sounds) does not play after.
+		Boot();
+		string skipped = Log(() => Do("wait 6.5", "key Return", "wait 3"));
+		Assert.DoesNotContain("Fade: WhiteFlash", skipped);
+		Assert.DoesNotContain("[MenuPanel] Sequence ended", skipped);
+		Assert.Contains("buttons: MenuPlayButton MenuMissionSelectButton", Do("show"));
 	}
 
 	[Fact]
@@ -49,6 +55,10 @@ public class PlayTests : PlayTest
 		Assert.Contains("buttons: GamePauseButton SpecialAttack", hud);
 		Assert.Contains("SpecialAttackIcon(PickUpA)", Do("wait 1", "show"));
 		Assert.True(Audio.music["Game"].isPlaying);
+		// Reopened part way up the road, the HUD's time to beat is the distance left at top speed, to the millisecond.
+		Do("key L", "wait 2", "click GameOverRetryButton", "wait 1");
+		GamePanel gamePanel = InterfaceScript.instance.Get("GamePanel").GetComponent<GamePanel>();
+		Assert.InRange(gamePanel.distanceToFinish / Player.maxSpeed.z * 1000 - gamePanel.timeToBeatInt, 0, 1);
 	}
 
 	[Fact]

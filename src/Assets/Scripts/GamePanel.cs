@@ -191,7 +191,7 @@ public class GamePanel : MonoBehaviour {
         distanceToFinish = GameObject.Find("Finishline").transform.position.z - Players.currentPlayer.transform.position.z;
         // Depending on when we start checking this the player might go over this!!! So if maxspeed changes during the game we might
         // create a negative time. It seemed to work ok for a quick test though.
-        timeToBeatInt = (int)(distanceToFinish/Players.currentPlayer.maxSpeed.z)*1000;
+        timeToBeatInt = (int)(distanceToFinish/Players.currentPlayer.maxSpeed.z*1000);
         }
         timeToBeatString = Utils.ConvertTimeToStringMSS (timeToBeatInt);
 

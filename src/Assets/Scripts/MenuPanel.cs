@@ -133,6 +133,6 @@ public class MenuPanel : MonoBehaviour {
 	// Lets the player skip the sequence.
 	private void Update()
 	{
-		if(sequenceSkippable && Input.GetButton("Submit")) SkipSequence();
+		if(sequenceSkippable && Input.GetButton("Submit")) { StopAllCoroutines(); SkipSequence(); }
 	}
 }
