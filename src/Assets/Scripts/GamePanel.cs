@@ -381,7 +381,7 @@ public class GamePanel : MonoBehaviour {
         gamePauseButton.SetActive(false);
 
         // Lower the volume of the background music.
-        Settings.audio.musicVolume = 0.1f;
+        gameMusic.volume = 0.1f;
 
         tutorial.SetActive(true);
         foreach(Transform child in tutorial.transform)
@@ -416,6 +416,8 @@ public class GamePanel : MonoBehaviour {
 
         //Enable the regular pause menu
         gamePauseButton.SetActive(true);
+        // Restore the volume of the background music.
+        gameMusic.volume = Settings.audio.musicVolume;
         tutorialDone = true;
     }
 }

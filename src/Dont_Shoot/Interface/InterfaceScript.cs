@@ -517,7 +517,7 @@ public class InterfaceScript : MonoBehaviour {
       if (aState) { // set node active
         
         // record active panel
-        previousPanel = (currentPanel==string.Empty) ? startPanelOverride : currentPanel;
+        previousPanel = (currentPanel==string.Empty) ? previousPanel : currentPanel;
         currentPanel = aPanelName;
         
         panel.gameObject.SetActive(true);

@@ -89,7 +89,6 @@ public static class Mission
     {
 		MissionData newMissionData = new MissionData();
 		 
-		newMissionData.world = aWorld;
 		if (CanBuildBonusMission())
 		{
 			newMissionData = Load(Campaign.dataList.bonusMissions[Random.Range(0, Campaign.dataList.bonusMissions.Count)], true);
@@ -110,6 +109,7 @@ public static class Mission
 			newMissionData.type = Types.Random;
 		}
            
+		newMissionData.world = aWorld;
 		newMissionData.ambient = Ambient.RandomAmbient();
 		newMissionData.number = aNumber;
 
