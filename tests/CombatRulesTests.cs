@@ -98,7 +98,7 @@ public class CombatRulesTests : PlayTest
 	public void ArtilleryStrikeSlowsTimeAndRaisesTheCameraUntilItEnds()
 	{
 		CameraScript camera = Cameras.currentCameraScript;
-		float fixedDeltaTime = Time.fixedDeltaTime;
+		float fixedDeltaTime = Time.fixedDeltaTime, maximumDeltaTime = Time.maximumDeltaTime;
 		Do("mouse 640 360");
 		Player.AddSpecialAttack(SpecialAttacks.Types.ArtilleryStrike);
 		Player.ActivateSpecialAttack();
@@ -106,6 +106,7 @@ public class CombatRulesTests : PlayTest
 		Assert.Equal(5, Player.specialAttackAmount);
 		Do("wait 0.6");
 		Assert.Equal(0.1f, Time.timeScale, 3);
+		Assert.Equal(maximumDeltaTime * 0.1f, Time.maximumDeltaTime, 3);
 		Assert.Equal(camera.sourceOffset.y + 25, camera.offset.y, 3);
 		Do("wait 6");
 		Assert.False(Player.specialActive);

@@ -103,7 +103,7 @@ public class SpecialAttack : MonoBehaviour
 
 		Time.timeScale = Mathf.Lerp(Time.timeScale, 0.1f, t);
 		Time.fixedDeltaTime = Time.timeScale * 0.02f;
-		Time.maximumDeltaTime *= Time.timeScale;
+		Time.maximumDeltaTime = originalMaximumDeltaTime * Time.timeScale;
 		
 
 		cameraScript.offset = cameraScript.sourceOffset + new Vector3(0, 25*t, 0);
@@ -132,7 +132,7 @@ public class SpecialAttack : MonoBehaviour
 
 		Time.timeScale = Mathf.Lerp(Time.timeScale, 1, t);
 		Time.fixedDeltaTime = Time.timeScale * 0.02f;
-		Time.maximumDeltaTime *= Time.timeScale;
+		Time.maximumDeltaTime = originalMaximumDeltaTime * Time.timeScale;
 
 		cameraScript.offset = cameraScript.sourceOffset + new Vector3(0, 25, 0) - new Vector3(0, 25*t, 0);
 		
