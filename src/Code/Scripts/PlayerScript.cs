@@ -177,7 +177,7 @@ public class PlayerScript : MonoBehaviour {
 		
 		deltaTime = Time.deltaTime;
 		
-		floorY = gameObject.transform.position.z;
+		floorY = gameObject.transform.position.y;
 		ray = new Ray(gameObject.transform.position.SetY(1.0f), Vector3.down);
 		hitResult = Physics.Raycast(ray, out rayCastHit, 50.0f, (int)layerMask);
 		if(hitResult) {
@@ -366,7 +366,7 @@ public class PlayerScript : MonoBehaviour {
 			// Check hit from front
 			Vector3 relativePoint = gameObject.transform.InverseTransformPoint(collision.contacts[0].point);
 			float dot = Vector3.Dot(Vector3.forward, collision.contacts[0].normal);
-			if(relativePoint.z > 0.0f && dot == -1.0f) {
+			if(relativePoint.z > 0.0f && dot < -0.9f) {
 				Die(null);
 			}
 		}
@@ -477,6 +477,7 @@ public class PlayerScript : MonoBehaviour {
 	}
 	
 	private void Die (PlayerScript aPlayer) {
+		if(destroyed) return;
 		if(aPlayer != null) aPlayer.score += score;
 		if(deathEffect != null) {
 			deathEffect = deathEffect.Clone(Effects.parentObject);
