@@ -26,7 +26,7 @@ public class Bomb : SpecialAttack
         colliders = new List<Collider>(removeEnemyColliders);
         colliders.Sort(delegate(Collider a, Collider b)
         {
-            return Vector2.Distance(transform.position, a.transform.position).CompareTo(Vector2.Distance(transform.position, b.transform.position));
+            return Vector3.Distance(transform.position, a.transform.position).CompareTo(Vector3.Distance(transform.position, b.transform.position));
         });
 
         InterfaceScript.instance.fade.Fade("WhiteFlash");
