@@ -25,7 +25,7 @@ public class ArtilleryExplosion : MonoBehaviour
         float rotY = UnityEngine.Random.Range(0, 360);
         float yDif = 120;
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 3; i++)
         {
             effect = Effects.Create("Effects/Explosions/ArtilleryDustTrail_PS", gameObject.transform.position);
             effect.transform.Rotate(-35, rotY + yDif * i, 0);
