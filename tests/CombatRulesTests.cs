@@ -18,6 +18,7 @@ public class CombatRulesTests : PlayTest
 		Assert.True(Damage.Object(turret.transform.GetChild(0).gameObject, Player));
 		Assert.Equal(2, turret.lives);
 		Assert.True(Damage.Object(turret.gameObject, Player, 2));
+		Assert.True(Damage.Object(turret.gameObject, Player));
 		EngineLoop.Step();
 		Assert.True(turret == null);
 		Assert.Equal((10, 1), (Player.score, Player.enemiesKilled));
@@ -71,6 +72,16 @@ public class CombatRulesTests : PlayTest
 		Assert.Contains(Player.specialAttack, new[] { SpecialAttacks.Types.ArtilleryStrike, SpecialAttacks.Types.AirStrike, SpecialAttacks.Types.Troops });
 		Drop(PickUps.Types.Lives, 2);
 		Assert.Contains("HeaderText=\"Big health\" DescriptionText=\"Several hearts restored.\"", Do("wait 0.1", "show"));
+	}
+
+	[Fact]
+	public void AnEffectWithItsOwnParticlesIsHandedOverOnce()
+	{
+		GameObject gib = new GameObject("Gib", typeof(ParticleSystem));
+		gib.AddComponent<DestroyEffect>().time = 0;
+		Do("wait 0.2");
+		Assert.True(gib.GetComponent<DestroyEffect>() == null);
+		Assert.Single(gib.GetComponents<DestroyOnParticlesDone>());
 	}
 
 	[Fact]

@@ -21,6 +21,8 @@ public class DestroyEffect : MonoBehaviour
 			}
 			if (!destroy)
 				Destroy(gameObject);
+			else
+				Destroy(this);
 		}
 	}
 }

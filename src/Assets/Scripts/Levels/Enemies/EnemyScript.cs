@@ -13,6 +13,7 @@ public class EnemyScript : MonoBehaviour
 
 	private float hitDuration;
 	private bool hitMaterialsOn;
+	private bool dead;
 	private MeshRenderer[] meshRenderers;
 	private Dictionary<MeshRenderer, Material[]> sourceMaterials;
 
@@ -192,6 +193,13 @@ public class EnemyScript : MonoBehaviour
 	//DEATH=====================================================================
 	public void Die(PlayerScript aPlayer)
 	{
+		if (dead)
+		{
+			return;
+		}
+
+		dead = true;
+
 		if (aPlayer != null)
 		{
 			aPlayer.score += score;
