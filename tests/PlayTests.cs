@@ -169,6 +169,15 @@ public class PlayTests : PlayTest
 		Dictionary<FriendlySoldierScript, float> places = troops.ToDictionary(t => t, t => t.transform.position.z);
 		Do("wait 1");
 		Assert.All(troops.Where(t => t != null), t => Assert.True(t.transform.position.z > places[t] + 2));
+		StepUntil(() => civilian == null, 2); // run over: the body is cleared after its time
+		Assert.True(civilian == null);
+
+		Boot();
+		Play();
+		psychic = Soldiers.allSoldiers.OfType<PsychicScript>().Single();
+		StepUntil(() => psychic.lives == 0, 12); // bumped by the player: the body is cleared too
+		Do("wait 3.5");
+		Assert.True(psychic == null);
 	}
 
 	[Fact]

@@ -36,15 +36,6 @@ public class PsychicScript : SoldierScript
     {
         deltaTime = Time.deltaTime;
 
-        if (hitDuration > 0)
-        {
-            hitDuration = Mathf.Max(0, hitDuration - Time.deltaTime);
-        }
-        if (hitDuration == 0 && meshRenderer.sharedMaterial != sourceMaterial)
-        {
-            meshRenderer.sharedMaterial = sourceMaterial;
-        }
-
         // don't do the following
         // - when the game is paused
         // - when the missions are not active
@@ -107,23 +98,13 @@ public class PsychicScript : SoldierScript
                 break;
         }
 
-        floorY = gameObject.transform.position.z;
+        floorY = gameObject.transform.position.y;
         ray = new Ray(gameObject.transform.position.SetY(1f), Vector3.down);
         hitResult = Physics.Raycast(ray, out rayCastHit, 50f, layerMask);
         if (hitResult)
         {
             floorY = rayCastHit.point.y;
             aboveWater = rayCastHit.collider.gameObject.layer == 4 ? true : false;
-        }
-
-        // LifeTime
-        if (lifeTime > 0)
-        {
-            lifeTime -= deltaTime;
-            if (lifeTime < 0)
-            {
-                DestroySoldier(false);
-            }
         }
 
         // distance to players
@@ -165,7 +146,7 @@ public class PsychicScript : SoldierScript
             lives = 0;
             playerForwardSpeed = 0;
             meshRenderer.sharedMaterial = sourceMaterial;
-            state = States.Dead;
+            subState = SubStates.Dead;
 
             if (aPlayerScript != null)
             {
@@ -185,7 +166,7 @@ public class PsychicScript : SoldierScript
                 this.direction = Vector3.Reflect(this.direction, collision.contacts[0].normal).SetY(0).normalized;
             }
 
-            if (state == States.Dead)
+            if (subState == SubStates.Dead)
             {
                 float aVelocity = rigidBody.velocity.magnitude;
                 if (aVelocity >= 5 && Settings.gameSpecifics.gore)

@@ -76,7 +76,7 @@ public class CivilianScript : MonoBehaviour
 			meshRenderer.sharedMaterial = sourceMaterial; 
 		} 
 
-        if (Game.state.paused || !Mission.active || state == States.Dead) { return; }
+        if (Game.state.paused || !Mission.active) { return; }
 
         timer += Time.deltaTime;
         switch (state) 
@@ -123,7 +123,7 @@ public class CivilianScript : MonoBehaviour
             break;
         }
 
-        floorY = gameObject.transform.position.z;
+        floorY = gameObject.transform.position.y;
         ray = new Ray(gameObject.transform.position.SetY(1.0f), Vector3.down);
         hitResult = Physics.Raycast(ray, out rayCastHit, 50.0f, layerMask);
         if (hitResult)
