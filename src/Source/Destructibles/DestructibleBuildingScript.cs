@@ -16,12 +16,11 @@ public class DestructibleBuildingScript : DestructibleScript {
 	float minY;
 	float deltaTime;
 	[Header(@"Civilians")]
-	public int civilians = 10;
+	public int civilians = 6;
 	PlayerScript destroyedBy;
 	protected override void Initialize()
 	{
 		gameObject.SetLayerRecursively(Destructibles.layerBuildings);
-		civilians = 6;
 		DestroyImmediate(rigidBody);
 		BoxCollider collider = gameObject.GetComponent<BoxCollider>();
 		if (collider != null)

@@ -172,5 +172,6 @@ public class VertexColorDataScript : MonoBehaviour
     private void OnDestroy()
     {
         vertexColorData.Dispose();
+        if (initialized) Destroy(mesh);
     }
 }

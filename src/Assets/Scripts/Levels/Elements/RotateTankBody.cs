@@ -11,8 +11,11 @@ public class RotateTankBody : MonoBehaviour
 
 	void Start()
 	{
-		previousPosition = this.gameObject.transform.position;
-		sourceRotation = excludeChild.transform.rotation;
+		previousPosition = this.gameObject.transform.position.SetY(0f);
+		if (excludeChild != null)
+		{
+			sourceRotation = excludeChild.transform.rotation;
+		}
 	}
 
 	void Update()
