@@ -383,7 +383,7 @@ public class PlayerScript : MonoBehaviour {
 	
 	private bool CheckDestructibleDamage (GameObject aCollisionObject) {
 		
-		if(aCollisionObject.layer != (int)Destructibles.layerDefault) return false;
+		if(aCollisionObject.layer != (int)Destructibles.layerDestructibles) return false;
 		
 		aCollisionObject = Utils.FindTopParentWithTag(aCollisionObject, "Damageable");
 		DestructibleScript destructible = aCollisionObject.GetComponent<DestructibleScript>();

@@ -29,7 +29,7 @@ public class DestructibleScript : MonoBehaviour
 	void Start()
 	{
 		gameObject.tag = "Damageable";
-		gameObject.SetLayerRecursively(Destructibles.layerDefault);
+		gameObject.SetLayerRecursively(Destructibles.layerDestructibles);
 		if (dynamic)
 		{
 			rigidBody = gameObject.GetComponent<Rigidbody>();
@@ -71,7 +71,7 @@ public class DestructibleScript : MonoBehaviour
 				else
 					meshRenderer.gameObject.AddComponent<BoxCollider>();
 			}
-			meshRenderer.gameObject.layer = Destructibles.layerDefault;
+			meshRenderer.gameObject.layer = Destructibles.layerDestructibles;
 			sourceMaterials[meshRenderer] = meshRenderer.sharedMaterials;
 			foreach (var material in sourceMaterials[meshRenderer])
 				Ambient.currentAmbientData.StoreStandardMaterial(material);

@@ -3,14 +3,14 @@ using UnityEngine;
 
 public static class Destructibles
 {
-	public static LayerMask layerDefault;
+	public static LayerMask layerDestructibles;
 	public static LayerMask layerBuildings;
 	public static List<DestructibleScript> allDestructibles;
 	public static GameObject parentObject;
 
 	public static void Initialize()
 	{
-		layerDefault = LayerMask.NameToLayer("Destructibles");
+		layerDestructibles = LayerMask.NameToLayer("Destructibles");
 		layerBuildings = LayerMask.NameToLayer("Buildings");
 		allDestructibles = new List<DestructibleScript>();
 		parentObject = GameObject.Find("_Destructibles");

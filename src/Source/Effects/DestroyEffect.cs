@@ -9,17 +9,17 @@ public class DestroyEffect : MonoBehaviour
 		time -= Time.deltaTime;
 		if (time <= 0f)
 		{
-			bool destroy = false;
+			bool hasOwnParticles = false;
 			var particles = gameObject.GetComponentsInChildren<ParticleSystem>();
 			foreach (var particle in particles)
 			{
 				if (particle.gameObject == gameObject)
-					destroy = true;
+					hasOwnParticles = true;
 				particle.gameObject.transform.parent = Effects.parentObject.transform;
 				particle.gameObject.SetEmissionInChildren(false);
 				particle.gameObject.AddComponent<DestroyOnParticlesDone>();
 			}
-			if (!destroy)
+			if (!hasOwnParticles)
 				Destroy(gameObject);
 			else
 				Destroy(this);

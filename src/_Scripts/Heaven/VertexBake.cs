@@ -65,11 +65,11 @@ public static class VertexBake
         }
     }
 
-    private static VertexBakeData Load(string aVertexBakeData)
+    private static VertexBakeData Load(string aVertexBakeName)
     {
         var vertexBakeData = new VertexBakeData();
 
-        TextAsset asset = Resources.Load<TextAsset>("Data/VertexBake/" + aVertexBakeData);
+        TextAsset asset = Resources.Load<TextAsset>("Data/VertexBake/" + aVertexBakeName);
         vertexBakeData = JsonUtility.FromJson<VertexBakeData>(asset.text);
 
         return vertexBakeData;

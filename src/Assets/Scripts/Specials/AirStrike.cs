@@ -209,17 +209,17 @@ public class AirStrike : SpecialAttack
 
     private void InitializeOutro()
     {
-        int aStriaght = -1;
+        int aStrikeIndex = -1;
         foreach (AirStrikeData airstrike in airStrikes)
         {
-            aStriaght += 1;
+            aStrikeIndex += 1;
 
             // 1. Jet fighter
             GameObject aJetFighter = Loader.LoadGameObject("Misc/MiscJetfighterAirstrike_Prefab");
             aJetFighter.transform.parent = Effects.parentObject.transform;
             airstrike.jetFighter = aJetFighter;
 
-            Vector3 airstrikePosition = airstrike.startPosition.SetY(13.5f + (1.5f * aStriaght));
+            Vector3 airstrikePosition = airstrike.startPosition.SetY(13.5f + (1.5f * aStrikeIndex));
             aJetFighter.transform.position = airstrikePosition;
             aJetFighter.transform.LookAt(airstrikePosition + (airstrike.direction * 10));
             aJetFighter.transform.Translate(0, 0, -((airstrike.length * 3) * 0.5f));
@@ -227,7 +227,7 @@ public class AirStrike : SpecialAttack
             aJetFighter.SetActive(false);
 
             // 2. Timers
-            airstrike.strikeDelay += aStriaght;
+            airstrike.strikeDelay += aStrikeIndex;
         }
     }
 

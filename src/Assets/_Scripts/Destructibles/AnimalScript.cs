@@ -25,15 +25,15 @@ public class AnimalScript : DestructibleScript {
 
 			/*	SMOKE */
 			if (Settings.gameSpecifics.gore) {
-				GameObject smoke = Effects.Create("Effects/Misc/BloodRunOver_PS", gameObject.transform.position.SetY(.01f));
+				GameObject blood = Effects.Create("Effects/Misc/BloodRunOver_PS", gameObject.transform.position.SetY(.01f));
 				if (deathSFX != null) {
 					Audio.PlaySFX(deathSFX);
 				}
-				ParticleSystem smokePS = smoke.GetComponentInChildren<ParticleSystem>();
-				smokePS.startSpeed *= hitSpeed;
+				ParticleSystem bloodPS = blood.GetComponentInChildren<ParticleSystem>();
+				bloodPS.startSpeed *= hitSpeed;
 
-				smoke.transform.LookAt(smoke.transform.position + moveDirection * 100f);
-				smoke.transform.parent = Effects.parentObject.transform;
+				blood.transform.LookAt(blood.transform.position + moveDirection * 100f);
+				blood.transform.parent = Effects.parentObject.transform;
 			}
 
 

@@ -66,9 +66,9 @@ public class ArtilleryStrike : SpecialAttack
         
             hitObject = hit.collider.gameObject;
 
-            Vector3 localPlayerPosition = hitObject.transform.InverseTransformPoint(hit.point);
-            float localX = Mathf.Round((localPlayerPosition.x-2) / 4) * 4;
-            float localZ = Mathf.Round((localPlayerPosition.z-2) / 4) * 4;
+            Vector3 localHitPoint = hitObject.transform.InverseTransformPoint(hit.point);
+            float localX = Mathf.Round((localHitPoint.x-2) / 4) * 4;
+            float localZ = Mathf.Round((localHitPoint.z-2) / 4) * 4;
             localHitPosition = new Vector3(localX+2, 0.01f, localZ+2);
             visualMarker.transform.parent = hit.collider.transform;
             visualMarker.transform.localPosition = localHitPosition;
