@@ -23,9 +23,7 @@ public static class Players {
 		
 		GameObject newPlayer = Loader.LoadGameObject("Players/" + aPlayer);
 		
-		PlayerScript playerScript = newPlayer.GetComponent<PlayerScript>();
-
-		return playerScript;
+		return newPlayer.GetComponent<PlayerScript>();
 	}
 	
 	public static PlayerScript Replace (string aPlayer) {

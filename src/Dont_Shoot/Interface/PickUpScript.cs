@@ -60,7 +60,7 @@ public class PickUpScript : MonoBehaviour {
     
     // rotate randomly
     if (rotate) {
-      gameObject.transform.Rotate(0, (float)Random.Range(0, 181), 0);
+      gameObject.transform.Rotate(0, Random.Range(0, 181), 0);
     }
     
     // replace shader with ambient row

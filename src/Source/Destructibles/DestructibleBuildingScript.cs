@@ -165,14 +165,14 @@ public class DestructibleBuildingScript : DestructibleScript {
 		for (int i = 0; i < added; i++)
 		{
 			go = Loader.LoadGameObject("Civilians/Civilian" + Random.Range(1, 11) + "_Prefab");
-			spawnOffset = new Vector3((bounds.extents.x + 1) * direction, 0, (float)Random.Range(-Mathf.FloorToInt(bounds.extents.z), Mathf.FloorToInt(bounds.extents.z)));
+			spawnOffset = new Vector3((bounds.extents.x + 1) * direction, 0, Random.Range(-Mathf.FloorToInt(bounds.extents.z), Mathf.FloorToInt(bounds.extents.z)));
 			spawnPostion = (bounds.center + spawnOffset).SetY(0.1f);
 			lookAt = (bounds.center.SetY(spawnPostion.y) - spawnPostion).normalized;
 			go.transform.position = spawnPostion;
 			go.transform.LookAt(spawnPostion + lookAt * 10);
 		}
 		civilians -= added;
-		spawnOffset = new Vector3((bounds.extents.x + 1) * direction, 0, (float)Random.Range(-Mathf.FloorToInt(bounds.extents.z), Mathf.FloorToInt(bounds.extents.z)));
+		spawnOffset = new Vector3((bounds.extents.x + 1) * direction, 0, Random.Range(-Mathf.FloorToInt(bounds.extents.z), Mathf.FloorToInt(bounds.extents.z)));
 		spawnPostion = (bounds.center + spawnOffset).SetY(0.1f);
 		lookAt = (bounds.center.SetY(spawnPostion.y) - spawnPostion).normalized;
 		Soldiers.CreateRandomEnemy(spawnPostion, lookAt);

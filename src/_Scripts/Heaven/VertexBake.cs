@@ -67,12 +67,8 @@ public static class VertexBake
 
     private static VertexBakeData Load(string aVertexBakeName)
     {
-        var vertexBakeData = new VertexBakeData();
-
         TextAsset asset = Resources.Load<TextAsset>("Data/VertexBake/" + aVertexBakeName);
-        vertexBakeData = JsonUtility.FromJson<VertexBakeData>(asset.text);
-
-        return vertexBakeData;
+        return JsonUtility.FromJson<VertexBakeData>(asset.text);
     }
 
     private static void StoreSamples()
@@ -156,7 +152,7 @@ public static class VertexBake
 
         UnityEngine.Object[] gos = UnityEngine.Object.FindObjectsOfType(typeof(VertexColorDataScript));
         VertexColorDataScript vcd;
-        VertexColorSaveData vertexColorSaveData = new VertexColorSaveData();
+        VertexColorSaveData vertexColorSaveData;
         foreach (VertexColorDataScript go in gos)
         {
             vcd = go;
@@ -236,9 +232,7 @@ public static class VertexBake
             return storedAdjacentLookups[aMesh.name];
         }
 
-        Dictionary<int, List<int>> vertexLookup = new Dictionary<int, List<int>>();
-
-        vertexLookup = aMesh.BuildAdjacentVerticesTable();
+        Dictionary<int, List<int>> vertexLookup = aMesh.BuildAdjacentVerticesTable();
         storedAdjacentLookups[aMesh.name] = vertexLookup;
 
         return vertexLookup;

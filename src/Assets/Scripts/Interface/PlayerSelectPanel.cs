@@ -111,7 +111,7 @@ public class PlayerSelectPanel : MonoBehaviour{
 
 		this.players2D = this.transform.Find("Players2D").gameObject;
 		this.scrollRect = this.players2D.transform.Find("Scrollview").GetComponent<ScrollRect>();
-		this.playerButtons = this.scrollRect.transform.Find("PlayerButtons").gameObject.GetComponent<RectTransform>() as RectTransform;
+		this.playerButtons = this.scrollRect.transform.Find("PlayerButtons").gameObject.GetComponent<RectTransform>();
 		this.playerButtons.sizeDelta = new Vector2(5000, 64);
 
 		this.playerSelect = Utils.FindChild(this.gameObject, "PlayerSelect");
@@ -288,7 +288,7 @@ public class PlayerSelectPanel : MonoBehaviour{
 					Destroy(component);
 				}
 			}
-			Transform playerTransform = playerInstance.GetComponent<Transform>() as Transform;
+			Transform playerTransform = playerInstance.GetComponent<Transform>();
 			playerTransform.SetParent(this.playersPlayers.transform);
 			playerTransform.localScale = this.playerScale;
 			playerTransform.localEulerAngles = this.playerOrientation;

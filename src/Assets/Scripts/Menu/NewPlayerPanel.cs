@@ -454,14 +454,12 @@ public class NewPlayerPanel : MonoBehaviour
 			{
 				materialIndex++;
 				
-				Material tempMaterial;
 				Material material = Material.Instantiate(m);
 				
 				material.SetColor("_Color", Color.white);
 				material.SetColor("_EmissionColor", new Color(0.7f, 0.7f, 0.7f));
 				
-				tempMaterial = material;
-				tempMaterials[materialIndex] = tempMaterial;		
+				tempMaterials[materialIndex] = material;		
 			}
 			
 			tempMeshRenderer.sharedMaterials = tempMaterials;

@@ -22,8 +22,7 @@ public class Bomb : SpecialAttack
 
     protected override void UpdateIdle()
     {
-        Collider[] removeEnemyColliders = Physics.OverlapSphere(gameObject.transform.position, radius);
-        colliders = new List<Collider>(removeEnemyColliders);
+        colliders = new List<Collider>(Physics.OverlapSphere(gameObject.transform.position, radius));
         colliders.Sort(delegate(Collider a, Collider b)
         {
             return Vector3.Distance(transform.position, a.transform.position).CompareTo(Vector3.Distance(transform.position, b.transform.position));
