@@ -95,7 +95,7 @@ public class DestructibleScript : MonoBehaviour
 	protected virtual void OnCollisionEnter(Collision collision)
 	{
 		GameObject collidedObject = collision.collider.gameObject;
-		if (collidedObject.layer == 0 || collidedObject.layer == 8)
+		if (collidedObject.layer == 0 || collidedObject.layer == (int)Destructibles.layerBuildings)
 			return;
 		collidedObject = Utils.FindTopParentWithTag(collidedObject, "Damageable");
 		PlayerScript player = collidedObject.GetComponent<PlayerScript>();

@@ -72,7 +72,7 @@ public class AreaDamageScript : MonoBehaviour {
 			{
 				overlappedObject = colliders[i].gameObject;
 				controlObject = Utils.FindTopParentWithTag(overlappedObject, "Damageable");
-				if (ignorePlayers && controlObject.layer == 9)
+				if (ignorePlayers && controlObject.layer == (int)Players.layer)
 					continue;
 				if (damagedList.Contains(controlObject) || excludeObjects.Contains(controlObject))
 					continue;

@@ -195,9 +195,9 @@ public class NewPlayerPanel : MonoBehaviour
 		
 		// Show / hide the correct navigation buttons!
 		newPlayerGetButton.SetActive(true);
-        newPlayerGetButton.transform.Find("Text").GetComponent<Text>().text = XLocalization.Get("GetButtonText") + " " + 100;
+        newPlayerGetButton.transform.Find("Text").GetComponent<Text>().text = XLocalization.Get("GetButtonText") + " " + getPlayerCost;
 
-        newPlayerCannotGetButton.transform.Find("Text").GetComponent<Text>().text = XLocalization.Get("GetButtonText") + " " + 100;
+        newPlayerCannotGetButton.transform.Find("Text").GetComponent<Text>().text = XLocalization.Get("GetButtonText") + " " + getPlayerCost;
 
         newPlayerCancelButton.SetActive(true);
         brandingButton.gameObject.SetActive(showBrandingButton);

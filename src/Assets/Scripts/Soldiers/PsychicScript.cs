@@ -127,7 +127,7 @@ public class PsychicScript : SoldierScript
         float playerForwardSpeed = aPlayerScript != null ? aPlayerScript.currentForwardSpeed : 0;
         Vector3 direction = (gameObject.transform.position.SetY(0) - aPlayer.transform.position.SetY(0)).normalized;
 
-        if (aGameObject.layer == 9 && lives > 0)
+        if (aGameObject.layer == (int)Players.layer && lives > 0)
         {
             // Bump
             Destroy(animator);

@@ -17,7 +17,7 @@ public class AnimalScript : DestructibleScript {
 	protected override void OnCollisionEnter(Collision collision) {
 		GameObject collObj = collision.collider.gameObject;
 
-		if (collObj.layer == 9 && lives > 0) {
+		if (collObj.layer == (int)Players.layer && lives > 0) {
 			GameObject car = Utils.FindTopParentWithTag(collObj, "Damageable");
 			PlayerScript carScript = car.GetComponent<PlayerScript>();
 			float hitSpeed = carScript.currentForwardSpeed;

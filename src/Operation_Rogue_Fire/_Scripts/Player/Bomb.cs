@@ -54,7 +54,7 @@ public class Bomb : SpecialAttack
             if (collider == null) return;
             objectToDamage = collider.gameObject;
 
-            if (objectToDamage.layer == 0x11 || objectToDamage.layer == 15) return;
+            if (objectToDamage.layer == (int)Destructibles.layerDestructibles || objectToDamage.layer == (int)Soldiers.layerFriendly) return;
             Damage.Object(collider.gameObject, playerScript, 100);
         }
     }

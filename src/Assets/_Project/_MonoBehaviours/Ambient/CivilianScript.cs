@@ -151,7 +151,7 @@ public class CivilianScript : MonoBehaviour
 	private void OnCollisionEnter(Collision aCollision)
 	{
         GameObject theOtherObject = aCollision.collider.gameObject;
-		if (theOtherObject.layer == 9 && lives > 0) // Run over by a player, that's not dead already
+		if (theOtherObject.layer == (int)Players.layer && lives > 0) // Run over by a player, that's not dead already
 		{
 			var damageable = Utils.FindTopParentWithTag(theOtherObject, "Damageable");
             var playerScript = damageable.GetComponent<PlayerScript>();

@@ -215,7 +215,7 @@ public class BomberScript : SoldierScript {
 		hitDirection = hitDirection.normalized;
 		
 		// TUNNEL RUNNER
-		if (other.layer == 9 && lives > 0) {						// DYNAMIC: DESTROY
+		if (other.layer == (int)Players.layer && lives > 0) {						// DYNAMIC: DESTROY
 			
 			// STOP ANIMATING IMMEDIATELY
 			Destroy (animator);

@@ -176,7 +176,7 @@ public class FighterScript : SoldierScript {
 		hitDirection = hitDirection.normalized;
 		
 		// TUNNEL RUNNER
-		if (other.layer == 9 && lives > 0) {						// DYNAMIC: DESTROY
+		if (other.layer == (int)Players.layer && lives > 0) {						// DYNAMIC: DESTROY
 			
 			// STOP ANIMATING IMMEDIATELY
 			Destroy (animator);

@@ -305,7 +305,7 @@ public class FriendlySoldierScript : SoldierScript {
 		
 		GameObject other = collision.collider.gameObject;
 		
-		if (other.layer == 10) {
+		if (other.layer == (int)Enemies.layer) {
 			DestroySoldier (true);
 		}
 		
