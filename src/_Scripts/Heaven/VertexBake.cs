@@ -108,7 +108,7 @@ public static class VertexBake
 
         storedAdjacentLookups = new Dictionary<string, Dictionary<int, List<int>>>();
 
-        // Step 1. Create Samples
+        // Create Samples
         if (currentVertexBakeData.bakeAO)
         {
             // Preload vc samples
