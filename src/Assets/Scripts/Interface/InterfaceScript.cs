@@ -22,7 +22,7 @@ public class InterfaceScript : MonoBehaviour {
   private GameObject button;
 
   private GameObject buttonParent;
-  private string aButtonParentName;
+  private string buttonParentName;
 
   // retina override toggle
   public bool rescaleInterfaceOnRatio = true;
@@ -465,8 +465,8 @@ public class InterfaceScript : MonoBehaviour {
       default : 
         // check the parent name of the options button to determine the type of options group (i.e. settings, player select or mission select)
         buttonParent = button.transform.parent.gameObject;
-        aButtonParentName = buttonParent.name;
-        switch (aButtonParentName) {
+        buttonParentName = buttonParent.name;
+        switch (buttonParentName) {
           case "OptionsButtons" :
           case "SettingsButtons" : 
             buttonParent.GetComponent<OptionsButtons>().OnButton(button); 
